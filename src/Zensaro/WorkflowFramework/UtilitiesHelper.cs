@@ -182,9 +182,9 @@ namespace Zensaro.WorkflowFramework
                 // account name would make the FileSystemAccessRule constructor throw.
                 CacheWindowsUsersName();
 
-                FileSecurity fSecurity = File.GetAccessControl(file);
+                FileSecurity fSecurity = new FileInfo(file).GetAccessControl();
                 fSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Modify, AccessControlType.Allow));
-                File.SetAccessControl(file, fSecurity);
+                new FileInfo(file).SetAccessControl(fSecurity);
                 return true;
             }
             catch
@@ -238,7 +238,7 @@ namespace Zensaro.WorkflowFramework
 
                 CacheWindowsUsersName();
 
-                FileSecurity fSecurity = File.GetAccessControl(file);
+                FileSecurity fSecurity = new FileInfo(file).GetAccessControl();
                 fSecurity.AddAccessRule(new FileSystemAccessRule(usersName,
                                                                  FileSystemRights.ReadData |
                                                                  FileSystemRights.WriteData |
@@ -249,7 +249,7 @@ namespace Zensaro.WorkflowFramework
                                                                  FileSystemRights.WriteAttributes |
                                                                  FileSystemRights.ReadPermissions,
                                                                  AccessControlType.Allow));
-                File.SetAccessControl(file, fSecurity);
+                new FileInfo(file).SetAccessControl(fSecurity);
 
                 // The rule has already been applied at this point, but a file with the ReadOnly
                 // attribute still reports false.
@@ -276,9 +276,9 @@ namespace Zensaro.WorkflowFramework
 
                 CacheWindowsUsersName();
 
-                FileSecurity fSecurity = File.GetAccessControl(file);
+                FileSecurity fSecurity = new FileInfo(file).GetAccessControl();
                 fSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Read, AccessControlType.Allow));
-                File.SetAccessControl(file, fSecurity);
+                new FileInfo(file).SetAccessControl(fSecurity);
                 return true;
             }
             catch
@@ -299,7 +299,7 @@ namespace Zensaro.WorkflowFramework
 
                 CacheWindowsUsersName();
 
-                DirectorySecurity dSecurity = Directory.GetAccessControl(dir);
+                DirectorySecurity dSecurity = new DirectoryInfo(dir).GetAccessControl();
                 // The DACL is put into canonical order before the rule is added, because
                 // SetAccessControl throws on a non-canonical DACL.
                 CanonicalizeDacl(dSecurity);
@@ -316,7 +316,7 @@ namespace Zensaro.WorkflowFramework
                                                                  FileSystemRights.Delete |
                                                                  FileSystemRights.ReadPermissions,
                                                                  AccessControlType.Allow));
-                Directory.SetAccessControl(dir, dSecurity);
+                new DirectoryInfo(dir).SetAccessControl(dSecurity);
                 return true;
             }
             catch
