@@ -48,6 +48,7 @@ namespace Utilities
             Data = new GenomeData();
             Comments = new List<string>();
             MetaDataProperties = new List<string>();
+            colHeaderFound = false;
             if (!File.Exists(fileName))
             {
                 throw new Exception(string.Format("The file {0} does not exist", fileName));
@@ -190,8 +191,8 @@ namespace Utilities
             int index = name.IndexOf("(aed:");
             if (index > -1)
             {
-                columnName = name.Substring(0, index);
                 type = name.Substring(index + 1);
+                name = name.Substring(0, index);
                 type = type.TrimEnd(')');
             }
         }

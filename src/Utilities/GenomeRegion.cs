@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Utilities
 {
@@ -21,19 +22,15 @@ namespace Utilities
             Properties = new List<string>();
             if (properties != null)
             {
+                Properties = Enumerable.Repeat(string.Empty, propertyDetail.Count).ToList();
                 foreach (KeyValuePair<string, string> genomeProperty in properties)
                 {
-                    for (int i = 0; i < propertyDetail.Count; i++)
+                    int i = propertyDetail.FindIndex(p => p.Name == genomeProperty.Key);
+                    if (i < 0)
                     {
-                        if (propertyDetail[i].Name == genomeProperty.Key)
-                        {
-                            Properties[i] = genomeProperty.Value;
-                        }
-                        else
-                        {
-                            throw new Exception(string.Format("The genome region {0} could not be created because the property {1} could not be found", regionDesc, genomeProperty.Key));
-                        }
+                        throw new Exception(string.Format("The genome region {0} could not be created because the property {1} could not be found", regionDesc, genomeProperty.Key));
                     }
+                    Properties[i] = genomeProperty.Value;
                 }
             }
         }

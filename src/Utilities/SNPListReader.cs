@@ -76,10 +76,9 @@ namespace Utilities
                             }
 
                             headerDoneParsing = true;
+                            continue;
                         }
 
-                        // Execution falls through here for the header line too, so the header
-                        // itself is stored as the first entry of SnpList.
                         string[] items = inString.Split(new char[] { '\t' });
 
                         // Any tab means more than one column and rejects the whole file.
@@ -101,8 +100,6 @@ namespace Utilities
                     }
                 }
 
-                // Because the header is stored, a file with only a header still passes this check
-                // with a count of 1.
                 if (snpDictionary.Keys.Count < 1)
                 {
                     throw new Exception(string.Format("{0} does not include valid probeset ids", FileName));

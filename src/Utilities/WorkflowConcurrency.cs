@@ -18,9 +18,7 @@ namespace Utilities
             {
                 IConfigurationAccess configuration = ConfigurationAccess.GetConfigurationInstance(analysisAppConfigPath, false);
                 string strConcurNum = configuration.GetValue(IxmelorResource.WorkflowConcurrencyLimitKey);
-                // Convert.ToInt32 returns 0 for a null string without throwing, so a missing key
-                // gives 0 rather than 1.
-                m_concurrencyLimit = Convert.ToInt32(strConcurNum);
+                m_concurrencyLimit = Convert.ToInt32(strConcurNum ?? "1");
             }
             catch
             {
