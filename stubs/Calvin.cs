@@ -2,7 +2,6 @@
 // the header of a Calvin generic data file: the file header, then the generic data header with its
 // parameters and its parent headers, nested to any depth. All numbers are big-endian. The data groups
 // after the header are not read.
-using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;

@@ -2,7 +2,6 @@
 // had here. It reads an XML file in .NET's appSettings layout:
 // <configuration><appSettings><add key="..." value="..." /></appSettings></configuration>
 using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Linq;
 
 namespace Zensaro.Common.Data.Configurations
