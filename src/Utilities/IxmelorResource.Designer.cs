@@ -230,7 +230,7 @@ namespace Utilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to AUTHENTICATED USERS.
+        ///   Looks up a localized string similar to S-1-5-11.
         /// </summary>
         public static string AuthenticatedUsersNameString {
             get {
@@ -1212,7 +1212,7 @@ namespace Utilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SNP list is not formatted properly. First entry in SNP must be .
+        ///   Looks up a localized string similar to SNP list is not formatted properly. First entry in SNP must be probeset_id.
         /// </summary>
         public static string SNPListImproperFormat {
             get {
@@ -1401,7 +1401,7 @@ namespace Utilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to WF.
+        ///   Looks up a localized string similar to ..
         /// </summary>
         public static string WFDot {
             get {
@@ -1446,7 +1446,7 @@ namespace Utilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to WINDOWS USERS.
+        ///   Looks up a localized string similar to S-1-5-32-545.
         /// </summary>
         public static string WindowsUsersNameString {
             get {
