@@ -70,6 +70,10 @@ namespace Utilities
                         {
                             Comments.Add(line);
                         }
+                        else if (String.IsNullOrWhiteSpace(line))
+                        {
+                            //blank lines hold no regions
+                        }
                         else if (!colHeaderFound)
                         {
                             colHeaderFound = VerifyHeader(line);

@@ -203,6 +203,7 @@ namespace Utilities
                     // each key once; a null cell throws on ToString.
                     infoTableValues.Add(rowValues[0].ToString(), rowValues[1].ToString());
                 }
+                _reader.Dispose();
 
             }
         }

@@ -65,12 +65,16 @@ namespace Utilities
                         {
                             StoreComment(line);
                         }
-                        else if (line.Contains("track") && !readTrackHeader)
+                        else if (line.StartsWith("track") && !readTrackHeader)
                         {
                             //parse the track line to determine the genome version
                             readTrackHeader = true;
                             track = line;
                             ParseTrackLine(track);
+                        }
+                        else if (line.StartsWith("track") || line.StartsWith("browser") || String.IsNullOrWhiteSpace(line))
+                        {
+                            //later track lines, browser lines and blank lines hold no regions
                         }
                         else
                         {

@@ -77,7 +77,7 @@ namespace Utilities
             if (propertyDetail.ContainsKey(propertyName))
             {
                 GenomeProperty gp = propertyDetail[propertyName];
-                return gr.Properties[gp.Index];
+                return GetPropertyValue(gr, gp.Index);
             }
             return string.Empty;
         }

@@ -39,6 +39,8 @@ namespace Utilities.Tests
                 Assert.Equal("loss", reader.Data.GetPropertyValue(region, "aed:category(aed:String)"));
                 Assert.Equal("category", reader.Data.propertyDetail["aed:category(aed:String)"].Name);
                 Assert.Equal("aed:String", reader.Data.propertyDetail["aed:category(aed:String)"].Type);
+
+                Assert.True(new AEDFileReader().Open(folder.Write("blank.aed", AedHeader + "chr1\t1\t2\tr\tgain\t1\n\n")));
             }
         }
 
@@ -94,6 +96,10 @@ namespace Utilities.Tests
                 reader.Open(folder.Write("b.bed", "track name=\"my regions\" db=hg38 description=\"x\"\nchr2\t1\t5\tr1\n"));
                 Assert.Equal("hg38", reader.GenomeVersion);
 
+                reader = new BedFileReader();
+                reader.Open(folder.Write("d.bed", "browser position chr2:1-5\ntrack db=hg19\nchr2\t1\t5\tr1\n\n"));
+                Assert.Equal(new[] { "r1" }, reader.Data.GenomeList.Select(r => r.RegionDesc));
+
                 string shortFile = folder.Write("c.bed", "chr2\t1\t5\n");
                 Exception ex = Assert.Throws<Exception>(() => new BedFileReader().Open(shortFile));
                 Assert.Contains("minimum of 4 columns", ex.Message);
@@ -144,6 +150,8 @@ namespace Utilities.Tests
             Assert.Equal(string.Empty, data.GetPropertyValue(r3, 0));
             Assert.Equal(string.Empty, data.GetPropertyValue(r3, 2));
             Assert.Equal(string.Empty, data.GetPropertyValue(r3, "p:unknown"));
+            data.AddRegion("2", 40, 50, "r6", new List<string> { "x" });
+            Assert.Equal(string.Empty, data.GetPropertyValue(data.GetRegionsByChromosome("2")[0], "p:b"));
 
             Exception ex = Assert.Throws<Exception>(() => data.AddRegion("1", 1, 2, "r4", new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("p:c", "v") }));
             Assert.Contains("property p:c could not be found", ex.Message);

@@ -59,8 +59,15 @@ namespace Zensaro.WorkflowFramework
                         {
                             if (!CreateArchiveFolder(archiveFilePath, ref archiveFolder)) return;
                         }
-                        //move the files
-                        Directory.Move(fullArchiveFilePath, Path.Combine(archiveFolder, Path.GetFileName(fullArchiveFilePath)));
+                        //move the files; a locked file is skipped and the others are still archived
+                        try
+                        {
+                            Directory.Move(fullArchiveFilePath, Path.Combine(archiveFolder, Path.GetFileName(fullArchiveFilePath)));
+                        }
+                        catch (IOException)
+                        {
+                            continue;
+                        }
                         //set the archive paths used to remove the files or copy to outputs
                         if (appSetting.Settings[archiveFileName].Value == SilentArchive)
                         {
@@ -75,7 +82,7 @@ namespace Zensaro.WorkflowFramework
             }
             catch (Exception)
             {
-                //do nothing, likely an exception was thrown because a file was locked
+                //do nothing, likely the application settings could not be read
             }
         }
 

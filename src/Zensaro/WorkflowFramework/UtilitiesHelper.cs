@@ -347,9 +347,9 @@ namespace Zensaro.WorkflowFramework
                 DirectorySecurity dSecurity = dInfo.GetAccessControl();
                 CanonicalizeDacl(dSecurity);
                 // Two separate rules give inheritance to subfolders and to files. Both grant
-                // Modify, not only read rights.
-                dSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Modify, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
-                dSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Modify, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+                // read rights only.
+                dSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Read, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+                dSecurity.AddAccessRule(new FileSystemAccessRule(usersName, FileSystemRights.Read, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
                 dInfo.SetAccessControl(dSecurity);
                 return true;
             }
@@ -484,11 +484,17 @@ namespace Zensaro.WorkflowFramework
                     testFile = Path.Combine(directory, r.Next().ToString());
                 }
 
-                TextWriter tw = new StreamWriter(testFile);
-                tw.WriteLine(System.DateTime.Now);
-                tw.Close();
-
-                File.Delete(testFile);
+                try
+                {
+                    using (TextWriter tw = new StreamWriter(testFile))
+                    {
+                        tw.WriteLine(System.DateTime.Now);
+                    }
+                }
+                finally
+                {
+                    File.Delete(testFile);
+                }
                 return true;
             }
             catch
@@ -523,11 +529,17 @@ namespace Zensaro.WorkflowFramework
                     testFile = Path.Combine(directory, r.Next().ToString());
                 }
 
-                TextWriter tw = new StreamWriter(testFile);
-                tw.WriteLine(DateTime.Now);
-                tw.Close();
-
-                File.Delete(testFile);
+                try
+                {
+                    using (TextWriter tw = new StreamWriter(testFile))
+                    {
+                        tw.WriteLine(DateTime.Now);
+                    }
+                }
+                finally
+                {
+                    File.Delete(testFile);
+                }
                 return true;
             }
             catch
