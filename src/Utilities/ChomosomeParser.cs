@@ -1,8 +1,4 @@
 using System;
-using System.Data.SqlClient;
-using System.Diagnostics.Contracts;
-using System.Security.Permissions;
-using System.Xml.Linq;
 
 
 
