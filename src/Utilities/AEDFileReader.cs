@@ -119,8 +119,6 @@ namespace Utilities
                                         chr = chr.Substring(0, chr.IndexOf("_"));
                                     }
 
-                                    GenomeRegion gr = new GenomeRegion(ChomosomeParser.ConvertChromosomeNameToIndex(chr), Convert.ToInt32(values[1]), Convert.ToInt32(values[2]), values[3]);
-
                                     List<string> _prop = new List<string>();
                                     for (int i = 4; i < values.Length; i++)
                                     {

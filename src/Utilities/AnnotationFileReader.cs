@@ -100,9 +100,6 @@ namespace Utilities
                                                    "; Read Only=true; ");
                 //// Open database connection.
                 _connection.Open();
-                // An out parameter must be assigned before any exit, so it is set before the call
-                // that may throw.
-                infoTableValues = null;
                 //// Reads infomation values from table.
                 this.GetInformationTableValues(out infoTableValues);
                 //// Reads data from table with applying filter.

@@ -23,7 +23,7 @@ namespace Utilities
             // "07".
             if (ichr < 24)
             {
-                return chr.ToString();
+                return chr;
             }
             else if (ichr == 24)
             {

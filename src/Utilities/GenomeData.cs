@@ -84,8 +84,7 @@ namespace Utilities
 
         public List<GenomeRegion> GetRegionsByChromosome(string chromosome)
         {
-            List<GenomeRegion> grList = GenomeList.Where(r => r.Chr == chromosome).ToList();
-            return grList;
+            return GenomeList.Where(r => r.Chr == chromosome).ToList();
         }
 
         public bool AddRegion(string chromosome, int startPosition, int endPosition, string description)

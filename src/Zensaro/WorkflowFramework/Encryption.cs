@@ -41,9 +41,7 @@ namespace Zensaro.WorkflowFramework
         public static byte[] MakeMD5(byte[] original)
         {
             var cryp = new MD5CryptoServiceProvider();
-            var hash = cryp.ComputeHash(original);
-            cryp = null;
-            return hash;
+            return cryp.ComputeHash(original);
         }
 
         public static byte[] Encrypt(byte[] original, byte[] key)

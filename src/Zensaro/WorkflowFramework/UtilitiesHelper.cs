@@ -936,11 +936,6 @@ namespace Zensaro.WorkflowFramework
                 // lost.
                 throw new Exception(e.Message);
             }
-            finally
-            {
-                dbAccess = null;
-                template = null;
-            }
         }
 
         #endregion
