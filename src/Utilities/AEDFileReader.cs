@@ -119,12 +119,12 @@ namespace Utilities
                                         chr = chr.Substring(0, chr.IndexOf("_"));
                                     }
 
-                                    List<string> _prop = new List<string>();
+                                    List<string> properties = new List<string>();
                                     for (int i = 4; i < values.Length; i++)
                                     {
-                                        _prop.Add(values[i]);
+                                        properties.Add(values[i]);
                                     }
-                                    Data.AddRegion(ChomosomeParser.ConvertChromosomeNameToIndex(chr), Convert.ToInt32(values[1]), Convert.ToInt32(values[2]), values[3], _prop);
+                                    Data.AddRegion(ChomosomeParser.ConvertChromosomeNameToIndex(chr), Convert.ToInt32(values[1]), Convert.ToInt32(values[2]), values[3], properties);
                                 }
                             }
                         }

@@ -119,15 +119,15 @@ namespace Utilities
         private bool ParseTrackLine(string str)
         {
             if (String.IsNullOrEmpty(str)) return false;
-            string tSearchLower = str.ToLower();
-            if (tSearchLower.Contains("db"))
+            string lowerLine = str.ToLower();
+            if (lowerLine.Contains("db"))
             {
-                int _indx = tSearchLower.IndexOf("db");
-                string targetstr = tSearchLower.Substring(_indx);
+                int dbIndex = lowerLine.IndexOf("db");
+                string targetstr = lowerLine.Substring(dbIndex);
 
-                var x = new Regex(@"([^=\s]+)=((?:""[^""]*"")|(?:\S+))");
+                var keyValuePattern = new Regex(@"([^=\s]+)=((?:""[^""]*"")|(?:\S+))");
 
-                targetstr = x.Match(targetstr).Value;
+                targetstr = keyValuePattern.Match(targetstr).Value;
                 targetstr = targetstr.Replace("\"", "");
                 if (string.IsNullOrEmpty(GenomeVersion))
                 {

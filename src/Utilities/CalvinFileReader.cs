@@ -106,17 +106,17 @@ namespace Utilities
         /// <summary>
         /// Retrieve the header parameter value from calvinData CHP file.
         /// </summary>
-        /// <param name="_calvinData">Calvin data object</param>
+        /// <param name="calvinData">Calvin data object</param>
         /// <param name="headerParam">key to retrieve</param>
         /// <returns>array type value</returns>
-        private static string GetParameterValue(CalvinData _calvinData, string headerParam)
+        private static string GetParameterValue(CalvinData calvinData, string headerParam)
         {
             string headerValue;
             try
             {
                 headerValue = string.Empty;
 
-                DataHeader dataHeader = _calvinData.DataHeader;
+                DataHeader dataHeader = calvinData.DataHeader;
                 while (null != dataHeader)
                 {
                     foreach (Parameter param in dataHeader.Parameters)

@@ -40,8 +40,8 @@ namespace Zensaro.WorkflowFramework
 
         public static byte[] MakeMD5(byte[] original)
         {
-            var cryp = new MD5CryptoServiceProvider();
-            return cryp.ComputeHash(original);
+            var md5 = new MD5CryptoServiceProvider();
+            return md5.ComputeHash(original);
         }
 
         public static byte[] Encrypt(byte[] original, byte[] key)

@@ -166,14 +166,14 @@ namespace Zensaro.WorkflowFramework
                 // parent folder is missing as well.
                 if (!File.Exists(file))
                 {
-                    FileInfo file2 = new FileInfo(file);
+                    FileInfo fileInfo = new FileInfo(file);
 
-                    if (!Directory.Exists(file2.DirectoryName))
+                    if (!Directory.Exists(fileInfo.DirectoryName))
                     {
                         return false;
                     }
 
-                    AddUserDirectoryReadWriteAccess(file2.DirectoryName);
+                    AddUserDirectoryReadWriteAccess(fileInfo.DirectoryName);
 
                     return true;
                 }
@@ -223,16 +223,16 @@ namespace Zensaro.WorkflowFramework
             {
                 if (!File.Exists(file))
                 {
-                    FileInfo file2 = new FileInfo(file);
+                    FileInfo fileInfo = new FileInfo(file);
 
-                    if (!Directory.Exists(file2.DirectoryName))
+                    if (!Directory.Exists(fileInfo.DirectoryName))
                     {
                         return false;
                     }
 
                     // This call only probes whether the folder can be written to; it adds no
                     // access rule.
-                    AddUserDirectoryReadWriteOnlyAccess(file2.DirectoryName);
+                    AddUserDirectoryReadWriteOnlyAccess(fileInfo.DirectoryName);
                     return true;
                 }
 
@@ -676,12 +676,12 @@ namespace Zensaro.WorkflowFramework
         public static bool NumberIsValid(string number)
         {
             // First check is for positive and negative decimal numbers
-            const string regExp1 = "^[+-]?\\d{0,19}\\.\\d*$";
-            bool ret = Regex.IsMatch(number, regExp1);
+            const string decimalPattern = "^[+-]?\\d{0,19}\\.\\d*$";
+            bool ret = Regex.IsMatch(number, decimalPattern);
 
             // Second check is for positive and negative integers
-            const string regExp2 = "^[+-]?\\d{1,19}$";
-            ret = Regex.IsMatch(number, regExp2) ? true : ret;
+            const string integerPattern = "^[+-]?\\d{1,19}$";
+            ret = Regex.IsMatch(number, integerPattern) ? true : ret;
 
             return ret;
         }
